@@ -19,9 +19,9 @@ public class DataManager {
                 }
             }
             // After the loop cnt equals currentLevel, so this unlocks the current level itself.
-            // For example, currentLevel 3 unlocks index 2. When currentLevel is 45, nothing extra
-            // is unlocked.
-            if (currentLevel < 45) {
+            // For example, currentLevel 3 unlocks index 2. Level 45 is the last button, so after
+            // it is completed (currentLevel 46) nothing extra is unlocked.
+            if (currentLevel <= 45) {
                 UIManager.instance.Levels[cnt - 1].GetComponent<LevelEditor>().levelLock.SetActive(false);
             }
         }
