@@ -115,6 +115,9 @@ namespace UnityEngine
         public static void Frame()
         {
             Time.deltaTime = Time.timeScale / Application.targetFrameRate;
+            // Coroutines started in this frame resume from the next one.
+            List<Routine> waiting = routines;
+            routines = new List<Routine>();
             foreach (MonoBehaviour behaviour in made.ToList())
             {
                 made.Remove(behaviour);
@@ -132,8 +135,6 @@ namespace UnityEngine
                 }
                 Call(behaviour, "Update");
             }
-            List<Routine> waiting = routines;
-            routines = new List<Routine>();
             foreach (Routine r in waiting)
             {
                 if ((r.wait -= Time.deltaTime) > 0)
