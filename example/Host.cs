@@ -52,7 +52,8 @@ public static class Host
             return;
         if (words[0] == "wait")
         {
-            for (int frame = 0; frame < float.Parse(words[1], CultureInfo.InvariantCulture) * Application.targetFrameRate; frame++)
+            float frames = float.Parse(words[1], CultureInfo.InvariantCulture) * Application.targetFrameRate;
+            for (int frame = 0; frame < frames; frame++)
                 Engine.Frame();
             return;
         }
@@ -180,7 +181,8 @@ public static class Host
 
         ui.bikeSelectionPanel = Panel("bike selection", false);
         ui.Bikes = Enumerable.Range(0, 3).Select(i => Make("bike " + i, true, ui.bikeSelectionPanel.transform).transform).ToList();
-        ui.Bikes.ForEach(bike => bike.localPosition = new Vector3(-1000 * ui.Bikes.IndexOf(bike), 0, 0));
+        for (int i = 0; i < ui.Bikes.Count; i++)
+            ui.Bikes[i].localPosition = new Vector3(-1000 * i, 0, 0);
         ui.bikeLeftArrow = Screen("bike left arrow", true, ui.bikeSelectionPanel.transform).transform;
         ui.bikeRightArrow = Screen("bike right arrow", true, ui.bikeSelectionPanel.transform).transform;
 

@@ -13,16 +13,21 @@ public class JobTests
 
     public JobTests() => Host.Start(null);
 
-    static string See(string what, params string[] lines)
+    static void Run(params string[] lines)
     {
         foreach (string line in lines)
             Host.Run(line);
+    }
+
+    static string See(string what, params string[] lines)
+    {
+        Run(lines);
         return Host.State()[what];
     }
 
     static Dictionary<string, string> Play(int level)
     {
-        See("scene", "OnLevelSelect Level" + level, "wait 6");
+        Run("OnLevelSelect Level" + level, "wait 6");
         return Host.State();
     }
 
@@ -112,7 +117,7 @@ public class JobTests
     public void NextLevelLoadsTheFollowingOne()
     {
         Play(1);
-        See("stars", "score 2600", "OnGameComplete", "wait 3", "OnNextLevel", "wait 6");
+        Run("score 2600", "OnGameComplete", "wait 3", "OnNextLevel", "wait 6");
         Assert.Equal("Level 2", See("level"));
         Assert.Equal("0/11", See("coins"));
         Assert.Equal("0", See("stars"));
@@ -179,7 +184,7 @@ public class JobTests
     {
         StringWriter output = new StringWriter();
         Console.SetOut(output);
-        See("shown", "OnMoreGames", "OnReview", "OnMoreButnClick");
+        Run("OnMoreGames", "OnReview", "OnMoreButnClick");
         Assert.Equal(3, output.ToString().Split("open https://play.google.com/").Length - 1);
     }
 
