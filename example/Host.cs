@@ -211,7 +211,7 @@ public static class Host
         bike.AddComponent<BikeController>().characterRagdoll = Make("ragdoll", false, bike.transform);
         Make("game manager", true).AddComponent<GameManager>();
         SoundManger sound = Make("sound", true).AddComponent<SoundManger>();
-        sound.engineSound = sound.gameObject.AddComponent<AudioSource>();
-        sound.starSound = sound.gameObject.AddComponent<AudioSource>();
+        sound.engineSound = Make("engine sound", true, sound.transform).AddComponent<AudioSource>();
+        sound.starSound = Make("star sound", true, sound.transform).AddComponent<AudioSource>();
     }
 }

@@ -45,8 +45,9 @@ public class DataManager {
         i_bldg = currentLevelName.Substring(5); // remove 'Level'
         currentLevelName = "Lvl" + i_bldg;
         string str = UnityEngine.PlayerPrefs.GetString(currentLevelName);
-        UnityEngine.PlayerPrefs.SetInt("LevelCompleted", currentLevel);
-        UnityEngine.PlayerPrefs.SetInt("" + currentLevel, starsCollected);
+        // Replaying an earlier level or getting fewer stars keeps the best progress.
+        UnityEngine.PlayerPrefs.SetInt("LevelCompleted", System.Math.Max(UnityEngine.PlayerPrefs.GetInt("LevelCompleted"), currentLevel));
+        UnityEngine.PlayerPrefs.SetInt("" + currentLevel, System.Math.Max(UnityEngine.PlayerPrefs.GetInt("" + currentLevel), starsCollected));
         return currentLevel;
     }
 }

@@ -78,7 +78,7 @@ public class UIManager : MonoBehaviour
         instance = this;
         if (PlayerPrefs.HasKey("LevelCompleted"))
         {
-            // The stored value is the last level completed, so 3 gives 4. With no key, play starts
+            // The stored value is the highest level completed, so 3 gives 4. With no key, play starts
             // at level 1.
             reachedLevelNumber = PlayerPrefs.GetInt("LevelCompleted")+1;
         } 
@@ -137,13 +137,16 @@ void Start ()
     {
         if (Input.GetKeyDown (KeyCode.Escape))
         {
+            // Taken before the handlers: a press that closes the settings or the level list only
+            // goes back.
+            bool closesPanel = setting.gameObject.activeSelf || levelPanelPosition.tweenFactor > 0;
                         	
                         	
             if (inGamePlayPanel.gameObject.activeSelf)
             {
                 OnPause ();
-                // The same Escape press goes on to the pause check below. flag is still false
-                // then, so the pause panel that was just opened is not closed again at once.
+                // The same Escape press goes on to the pause check below. OnPause has cleared flag,
+                // so the pause panel that was just opened is not closed again at once.
                 StartCoroutine ("FalseBooleanValue");
             }
             if (levelPanel.alpha == 1)
@@ -163,9 +166,8 @@ void Start ()
             }
 
 
-            // Scene index 0 quits on Escape. This check runs after the panel handlers for the same
-            // press.
-            if (Application.loadedLevel < 1)
+            // Scene index 0 quits on Escape, unless the press closed a panel.
+            if (Application.loadedLevel < 1 && !closesPanel)
             {
                 Application.Quit ();
             }
@@ -417,6 +419,8 @@ void Start ()
         // A tiny non-zero scale is used instead of 0, so scaled waits such as FalseBooleanValue
         // still finish: its 0.000001 s wait takes about one real second at this scale.
         Time.timeScale = 0.000001f;
+        // A flag left from an earlier pause would let the opening Escape press continue at once.
+        flag = false;
         pausePanel.gameObject.SetActive (true);
         inGamePlayPanel.gameObject.SetActive (false);
     }
@@ -541,8 +545,8 @@ void Start ()
             }
 
             // The thresholds are strict. With a minimum of 2000, 2001 earns one star, 2501 two and
-            // 3001 three.
-            if (counter > minScore [currentLevel - 1])
+            // 3001 three. Each star shows and sounds once, on the frame its threshold is passed.
+            if (counter > minScore [currentLevel - 1] && stars < 1)
             {
                 LevelComplete.instance.stars [0].transform.GetChild (0).gameObject.SetActive (true);
                 LevelComplete.instance.stars [0].transform.GetChild (0).GetComponent<TweenScale> ().Play ();
@@ -550,7 +554,7 @@ void Start ()
                 stars = 1;
             }
 
-            if (counter > minScore [currentLevel - 1] + 500)
+            if (counter > minScore [currentLevel - 1] + 500 && stars < 2)
             {
                 LevelComplete.instance.stars [1].transform.GetChild (0).gameObject.SetActive (true);
                 LevelComplete.instance.stars [1].transform.GetChild (0).GetComponent<TweenScale> ().Play ();
@@ -558,7 +562,7 @@ void Start ()
                 stars = 2;
             }
 
-            if (counter > minScore [currentLevel - 1] + 1000)
+            if (counter > minScore [currentLevel - 1] + 1000 && stars < 3)
             {
                 LevelComplete.instance.stars [2].transform.GetChild (0).gameObject.SetActive (true);
                 LevelComplete.instance.stars [2].transform.GetChild (0).GetComponent<TweenScale> ().Play ();

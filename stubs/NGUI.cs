@@ -37,7 +37,7 @@ public abstract class UITweener : MonoBehaviour
 {
     public float delay;
     public float duration = 0.5f;
-    float factor;
+    public float tweenFactor;
     float direction;
     float waited;
 
@@ -54,9 +54,9 @@ public abstract class UITweener : MonoBehaviour
     {
         if (direction == 0 || (waited += Time.deltaTime) < delay)
             return;
-        factor = Math.Clamp(factor + direction * Time.deltaTime / duration, 0f, 1f);
-        Apply(factor);
-        if (factor == 0 || factor == 1)
+        tweenFactor = Math.Clamp(tweenFactor + direction * Time.deltaTime / duration, 0f, 1f);
+        Apply(tweenFactor);
+        if (tweenFactor == 0 || tweenFactor == 1)
             direction = 0;
     }
 

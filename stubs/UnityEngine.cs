@@ -290,6 +290,11 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public bool isPlaying;
-        public void Play() => isPlaying = true;
+        // There is no sound device: a play is logged instead.
+        public void Play()
+        {
+            isPlaying = true;
+            Console.WriteLine("play " + name);
+        }
     }
 }

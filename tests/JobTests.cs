@@ -106,11 +106,19 @@ public class JobTests
     public void CompletingALevelCountsTheScoreLightsStarsAndSaves()
     {
         Play(1);
+        StringWriter output = new StringWriter();
+        Console.SetOut(output);
         Assert.Equal("2", See("stars", "score 2600", "OnGameComplete", "wait 3"));
+        Assert.Equal(2, output.ToString().Split("play star sound").Length - 1);
         Assert.Equal("2600", See("complete score"));
         Assert.Equal("instructions, level complete, next level button", See("shown"));
         Assert.Equal(1, PlayerPrefs.GetInt("LevelCompleted"));
         Assert.Equal(2, PlayerPrefs.GetInt("1"));
+        PlayerPrefs.SetInt("LevelCompleted", 3);
+        Run("OnMenu");
+        Play(1);
+        Run("score 2100", "OnGameComplete", "wait 3");
+        Assert.Equal(3, PlayerPrefs.GetInt("LevelCompleted"));
     }
 
     [Fact]
@@ -197,6 +205,9 @@ public class JobTests
         Host.Run("onExitYesBtn");
         Assert.True(Application.quit);
         Application.quit = false;
+        Run("OnSetting", "Escape", "OnPlay", "wait 1", "Escape");
+        Assert.False(Application.quit);
+        Assert.Equal(Home, See("shown", "wait 1"));
         Host.Run("Escape");
         Assert.True(Application.quit);
     }
@@ -238,6 +249,7 @@ public class JobTests
         Assert.Equal("instructions, pause", See("shown", "Escape"));
         Assert.Equal("instructions, pause", See("shown", "Escape"));
         Assert.Equal("instructions, in game", See("shown", "wait 1.5", "Escape"));
+        Assert.Equal("instructions, pause", See("shown", "Escape", "OnContinue", "wait 1", "Escape"));
         Assert.False(Application.quit);
     }
 }
