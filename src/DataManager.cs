@@ -40,11 +40,9 @@ public class DataManager {
 
     //on Level Complete
     public static int OnLevelComplete(int currentLevel, string currentLevelName, int starsCollected) {
-        string i_bldg;
         // Drops the first five characters, so "Level7" becomes "7" and the key becomes "Lvl7".
-        i_bldg = currentLevelName.Substring(5); // remove 'Level'
-        currentLevelName = "Lvl" + i_bldg;
-        string str = UnityEngine.PlayerPrefs.GetString(currentLevelName);
+        currentLevelName = "Lvl" + currentLevelName.Substring(5); // remove 'Level'
+        string record = UnityEngine.PlayerPrefs.GetString(currentLevelName);
         // Replaying an earlier level or getting fewer stars keeps the best progress.
         UnityEngine.PlayerPrefs.SetInt("LevelCompleted", System.Math.Max(UnityEngine.PlayerPrefs.GetInt("LevelCompleted"), currentLevel));
         UnityEngine.PlayerPrefs.SetInt("" + currentLevel, System.Math.Max(UnityEngine.PlayerPrefs.GetInt("" + currentLevel), starsCollected));
