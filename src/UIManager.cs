@@ -58,14 +58,14 @@ public class UIManager : MonoBehaviour
     public static int currentLevel;
     DataStore ds;
     string data;
-    bool flag;
+    bool escapeCanContinue;
     public static UIManager instance = null;
     public static bool isLeftOrRight;
     public int bikeCounter;
     public bool isRepositionedBike;
     public Vector3 newBikePos;
     public UISlider Temp;
-    static int launchcaunt;
+    static int launchCount;
     int count;
     bool LevelCompleteCheck;
     private void OnApplicationPause(bool pauseStatus)
@@ -97,15 +97,15 @@ void Start ()
                                      && Application.platform != RuntimePlatform.OSXEditor){
             // The counter is static, so it survives scene loads. It only cycles 1, 2, 0 and logs
             // on 1. The request above is sent on every start that passes the check.
-            launchcaunt ++;
+            launchCount ++;
                                         
             GameObject.FindGameObjectWithTag("ads").GetComponent<GoogleMobileAdsImplementation>()
                         .SendMessage("show_admob_interstitial");
                                                 
-            if(launchcaunt==1){
+            if(launchCount==1){
                 Debug.Log("launchcounr:");
-            }else if(launchcaunt==2){
-                launchcaunt =0;
+            }else if(launchCount==2){
+                launchCount =0;
             }
         }
 
@@ -145,20 +145,20 @@ void Start ()
             if (inGamePlayPanel.gameObject.activeSelf)
             {
                 OnPause ();
-                // The same Escape press goes on to the pause check below. OnPause has cleared flag,
-                // so the pause panel that was just opened is not closed again at once.
+                // The same Escape press goes on to the pause check below. OnPause has cleared
+                // escapeCanContinue, so the pause panel just opened is not closed again at once.
                 StartCoroutine ("FalseBooleanValue");
             }
             if (levelPanel.alpha == 1)
             {
                 OnBack ();
             }
-            if (pausePanel.gameObject.activeSelf && flag)
+            if (pausePanel.gameObject.activeSelf && escapeCanContinue)
             {
                 OnContinue ();
                 // Cleared so the next pause again needs the delayed flag before Escape can
                 // continue.
-                flag = false;
+                escapeCanContinue = false;
             }
             if (setting.gameObject.activeSelf)
             {
@@ -223,7 +223,7 @@ void Start ()
     {
         // Runs in scaled time, so while paused this lasts roughly one real second.
         yield return new WaitForSeconds (0.000001f);
-        flag = true;
+        escapeCanContinue = true;
     }
     public void OnLevelSelect()
     {
@@ -246,7 +246,7 @@ void Start ()
     {
       
         levelDisplay.text = "Level " + currentLevel;
-        AsyncOperation async = Application.LoadLevelAsync(currentLevelName); 
+        Application.LoadLevelAsync(currentLevelName);
 
         // The bar is not tied to the async load. It gains deltaTime * [0, 0.5) per frame, about
         // 0.25 per second, so it takes roughly 4 s. The loop ends only when value is exactly 1, so
@@ -419,8 +419,8 @@ void Start ()
         // A tiny non-zero scale is used instead of 0, so scaled waits such as FalseBooleanValue
         // still finish: its 0.000001 s wait takes about one real second at this scale.
         Time.timeScale = 0.000001f;
-        // A flag left from an earlier pause would let the opening Escape press continue at once.
-        flag = false;
+        // A value left from an earlier pause would let the opening Escape press continue at once.
+        escapeCanContinue = false;
         pausePanel.gameObject.SetActive (true);
         inGamePlayPanel.gameObject.SetActive (false);
     }
