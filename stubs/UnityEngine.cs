@@ -286,11 +286,10 @@ namespace UnityEngine
         public static void Log(object message) => Console.WriteLine(message);
     }
 
-    // There is no sound device: Play only marks the source as playing.
+    // There is no sound device: Play marks the source as playing and logs the play.
     public class AudioSource : Behaviour
     {
         public bool isPlaying;
-        // There is no sound device: a play is logged instead.
         public void Play()
         {
             isPlaying = true;
